@@ -1871,6 +1871,7 @@ namespace IxdaLio
                 }
             };
             hoverTimer.Start();
+            card.Disposed += (ss, ee) => hoverTimer.Dispose();
 
             card.Paint += (s, pe) =>
             {
