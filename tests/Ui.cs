@@ -32,6 +32,11 @@ static class Ui
         typeof(Control).GetMethod("OnMouseWheel", Private).Invoke(control, new object[] { new MouseEventArgs(MouseButtons.None, 0, 5, 5, delta) });
     }
 
+    public static void Mouse(Control control, string handler, MouseButtons button, int y)
+    {
+        typeof(Control).GetMethod(handler, Private).Invoke(control, new object[] { new MouseEventArgs(button, 1, 5, y, 0) });
+    }
+
     public static void Pump(int milliseconds)
     {
         PumpUntil(() => false, milliseconds);
