@@ -4,9 +4,11 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using IxdaLio;
+using Microsoft.Win32;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -76,5 +78,89 @@ static class Ui
     public static Panel Toggle(Control card)
     {
         return card.Controls.OfType<Panel>().Single(p => p.Size == new Size(44, 24));
+    }
+
+    public static string Status(Control card)
+    {
+        return card.Controls.OfType<Label>().Single().Text;
+    }
+
+    public static Notification[] Notifications(string title)
+    {
+        return Application.OpenForms.OfType<Notification>().Where(n => Field<string>(n, "title") == title).ToArray();
+    }
+
+    // Turns every tweak card of the view on, then off, as a user clicks them: each card must save
+    // its state under its title, run its own enable script, then its Revert script, through cmd.
+    public static void TurnEveryCardOnThenOff(Panel view, Action afterOn = null)
+    {
+        Registry.CurrentUser.DeleteSubKeyTree(@"Software\SelraraUtility\Tweaks", false);
+        Panel[] cards = TweakCards(view);
+        string[] enable = null;
+        foreach (bool on in new[] { true, false })
+        {
+            StubLog.Clear();
+            foreach (Panel card in cards)
+            {
+                // One click at a time: Mono's registry loses values written by two threads at
+                // once, as each card's switch saves from its own thread.
+                Click(Toggle(card));
+                Pump(100);
+            }
+            string status = on ? "On" : "Off";
+            Assert.True(PumpUntil(() => cards.All(c => Status(c) == status) && StubLog.Scripts().Length == cards.Length));
+            string[] scripts = StubLog.Scripts();
+            Assert.Equal(cards.Length, scripts.Distinct().Count());
+            foreach (string script in scripts) Assert.Contains(StubLog.Resource(script), StubLog.Text);
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\SelraraUtility\Tweaks"))
+            {
+                Assert.Equal(Enumerable.Repeat(on ? 1 : 0, cards.Length), key.GetValueNames().Select(n => (int)key.GetValue(n)));
+            }
+            if (on)
+            {
+                Assert.DoesNotContain(scripts, s => s.StartsWith("Revert"));
+                enable = scripts;
+                if (afterOn != null) afterOn();
+            }
+            else
+            {
+                Assert.Equal(enable.Select(s => "revert" + s.ToLower()).OrderBy(s => s), scripts.Select(s => s.ToLower()).OrderBy(s => s));
+            }
+        }
+    }
+}
+
+// The stand-ins' log: stubs/cmd.exe and the bundled tools' stand-ins append to $STUB_LOG.
+static class StubLog
+{
+    public static readonly string Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "selmera-tests-" + Process.GetCurrentProcess().Id + ".log");
+
+    static StubLog()
+    {
+        Environment.SetEnvironmentVariable("STUB_LOG", Path);
+    }
+
+    public static void Clear()
+    {
+        File.WriteAllText(Path, "");
+    }
+
+    public static string Text
+    {
+        get { return File.ReadAllText(Path); }
+    }
+
+    // The batch files that cmd was given, by the name Gui.ExtractResource gave them.
+    public static string[] Scripts()
+    {
+        return Regex.Matches(Text, @"SelraraUtil_(\S+\.bat)").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+    }
+
+    public static string Resource(string name)
+    {
+        using (StreamReader reader = new StreamReader(typeof(Gui).Assembly.GetManifestResourceStream(name)))
+        {
+            return reader.ReadToEnd().Replace("\r", "");
+        }
     }
 }

@@ -1,0 +1,4 @@
+@echo off
+bcdedit /timeout 3
+bcdedit /set disabledynamictick yes
+bcdedit /set bootux disabled

@@ -1,0 +1,2 @@
+@echo off
+chkntfs /x %SystemDrive%

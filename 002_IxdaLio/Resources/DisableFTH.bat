@@ -1,0 +1,2 @@
+@echo off
+reg add "HKLM\SOFTWARE\Microsoft\FTH" /v Enabled /t REG_DWORD /d 0 /f

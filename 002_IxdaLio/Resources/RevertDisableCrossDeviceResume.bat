@@ -1,0 +1,3 @@
+@echo off
+schtasks /delete /tn "Selmera\KillCrossDeviceResumeAtBoot" /f
+schtasks /delete /tn "Selmera\KillCrossDeviceResumeAtLogon" /f
