@@ -1,0 +1,10 @@
+@echo off
+set class=HKLM\SYSTEM\CurrentControlSet\Control\Class\{4d36e968-e325-11ce-bfc1-08002be10318}
+for /f %%k in ('reg query "%class%" /s /t REG_SZ /e /f "NVIDIA" ^| findstr HKEY') do (
+reg add "%%k" /v DefaultLatencyToleranceIdle0 /t REG_DWORD /d 1 /f
+reg add "%%k" /v DefaultLatencyToleranceIdle0MonitorOff /t REG_DWORD /d 1 /f
+reg add "%%k" /v DefaultLatencyToleranceMemory /t REG_DWORD /d 1 /f
+reg add "%%k" /v DefaultLatencyToleranceNoContext /t REG_DWORD /d 1 /f
+reg add "%%k" /v DefaultLatencyToleranceOther /t REG_DWORD /d 1 /f
+reg add "%%k" /v DefaultLatencyToleranceTimerPeriod /t REG_DWORD /d 1 /f
+)

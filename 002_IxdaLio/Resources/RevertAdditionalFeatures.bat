@@ -1,0 +1,12 @@
+@echo off
+set class=HKLM\SYSTEM\CurrentControlSet\Control\Class\{4d36e968-e325-11ce-bfc1-08002be10318}
+for /f %%k in ('reg query "%class%" /s /t REG_SZ /e /f "NVIDIA" ^| findstr HKEY') do (
+reg delete "%%k" /v D3PCLatency /f
+reg delete "%%k" /v F1TransitionLatency /f
+reg delete "%%k" /v LOWLATENCY /f
+reg delete "%%k" /v Node3DLowLatency /f
+reg delete "%%k" /v PerfLevelSrc /f
+reg delete "%%k" /v PowerMizerEnable /f
+reg delete "%%k" /v PowerMizerLevel /f
+reg delete "%%k" /v PowerMizerLevelAC /f
+)

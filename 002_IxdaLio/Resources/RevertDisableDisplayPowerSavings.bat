@@ -1,0 +1,2 @@
+@echo off
+reg delete "HKLM\SOFTWARE\NVIDIA Corporation\Global\NVTweak" /v DisplayPowerSaving /f

@@ -1,0 +1,2 @@
+@echo off
+reg delete "HKCR\Directory\Background\shell\NVIDIAControlPanel" /f
