@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -22,6 +23,16 @@ static class Ui
     public static T Field<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, Private).GetValue(owner);
+    }
+
+    // A local that a view's handlers share, read from the closure behind the control's Paint
+    // handler (the event's key is Mono's).
+    public static T Captured<T>(Control control, string name)
+    {
+        EventHandlerList events = (EventHandlerList)typeof(Component).GetProperty("Events", Private).GetValue(control);
+        object key = typeof(Control).GetField("PaintEvent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        object closure = events[key].GetInvocationList()[0].Target;
+        return (T)closure.GetType().GetField(name).GetValue(closure);
     }
 
     public static void Click(Control control)

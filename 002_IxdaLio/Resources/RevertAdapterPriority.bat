@@ -1,0 +1,2 @@
+@echo off
+powershell -NoProfile -Command "Set-NetIPInterface -InterfaceAlias 'Ethernet' -AutomaticMetric Enabled"
