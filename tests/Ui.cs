@@ -169,9 +169,15 @@ static class StubLog
 
     public static string Resource(string name)
     {
-        using (StreamReader reader = new StreamReader(typeof(Gui).Assembly.GetManifestResourceStream(name)))
+        return System.Text.Encoding.UTF8.GetString(Bytes(name)).Replace("\r", "");
+    }
+
+    public static byte[] Bytes(string resource)
+    {
+        using (MemoryStream bytes = new MemoryStream())
         {
-            return reader.ReadToEnd().Replace("\r", "");
+            typeof(Gui).Assembly.GetManifestResourceStream(resource).CopyTo(bytes);
+            return bytes.ToArray();
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Net;
+using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
@@ -36,7 +37,7 @@ namespace AlvoDor
 
         private float spinAngle = 0;
         private string currentVersion = "1.0.9";
-        private string downloadUrl = "https://updates.example/Selmera%20Utility.exe";
+        private string downloadUrl = ConfigurationManager.AppSettings["UpdateServer"] + "Selmera%20Utility.exe";
 
         public Updater()
         {
@@ -248,7 +249,7 @@ namespace AlvoDor
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                     using (WebClient web = new WebClient())
                     {
-                        string remoteVersion = web.DownloadString("https://updates.example/version.txt").Trim();
+                        string remoteVersion = web.DownloadString(ConfigurationManager.AppSettings["UpdateServer"] + "version.txt").Trim();
                         if (!string.IsNullOrEmpty(remoteVersion) && remoteVersion != currentVersion)
                         {
                             UpdateUI("New version available: " + remoteVersion);

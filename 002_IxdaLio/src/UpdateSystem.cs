@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Configuration;
 using System.IO;
 using System.Diagnostics;
 using System.Windows.Forms;
@@ -16,7 +17,7 @@ namespace IxdaLio
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 using (WebClient client = new WebClient())
                 {
-                    string remoteVersion = client.DownloadString("https://updates.example/version.txt").Trim();
+                    string remoteVersion = client.DownloadString(ConfigurationManager.AppSettings["UpdateServer"] + "version.txt").Trim();
                     string currentVersion = Version.AppVersion;
                     
                     if (!string.IsNullOrEmpty(remoteVersion) && remoteVersion != currentVersion)
@@ -32,7 +33,7 @@ namespace IxdaLio
         {
             try
             {
-                string url = "https://updates.example/SelmeraSetup.exe";
+                string url = ConfigurationManager.AppSettings["UpdateServer"] + "SelmeraSetup.exe";
                 string tempFile = Path.Combine(Path.GetTempPath(), "SelmeraSetup_" + Guid.NewGuid().ToString() + ".exe");
 
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
