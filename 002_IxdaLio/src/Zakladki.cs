@@ -170,7 +170,7 @@ namespace IxdaLio
                     Badges = new[] { "SAFE" },
                     Apply = (on) =>
                     {
-                        string scriptName = on ? "DisableGameMode.bat" : "RevertDisableGameMode.bat";
+                        string scriptName = on ? "EnableGameMode.bat" : "RevertEnableGameMode.bat";
                         string externalScript = Gui.ExtractResource(scriptName, "");
                         // The extracted path is wrapped in quotes before it is handed to RunCmd,
                         // so paths with spaces survive.
