@@ -13,7 +13,7 @@ static class Launcher
         Console.WriteLine("hidden=" + (!gui.Visible && gui.WindowState == FormWindowState.Minimized && !gui.ShowInTaskbar) + " tray=" + tray.Visible);
         gui.Shown += (s, e) =>
         {
-            Console.WriteLine("changelog=" + Ui.Field<Panel>(gui, "changelogView").Visible);
+            Console.WriteLine("changelog=" + Ui.Field<Panel>(gui, "changelogView").Visible + " shown=" + gui.Visible);
             Application.Exit();
         };
         Application.Run(gui);

@@ -67,7 +67,10 @@ public class StartTests
     [Fact]
     public void MinimizedArgumentStartsHiddenWithTheTrayIcon()
     {
-        Assert.Contains("hidden=True tray=True", RunUtility("--minimized"));
+        string output = RunUtility("--minimized");
+        Assert.Contains("hidden=True tray=True", output);
+        // Application.Run shows the form; the window must still end up hidden in the tray.
+        Assert.Contains("shown=False", output);
     }
 
     [Fact]

@@ -121,13 +121,14 @@ namespace IxdaLio
             }
             catch { }
             // Only the first argument is checked. In that case the window starts hidden with the
-            // tray icon showing.
+            // tray icon showing. Application.Run shows the form, so it is hidden again once shown.
             if (Environment.GetCommandLineArgs().Length > 1 && Environment.GetCommandLineArgs()[1] == "--minimized")
             {
                 this.WindowState = FormWindowState.Minimized;
                 this.ShowInTaskbar = false;
                 this.Visible = false;
                 trayIcon.Visible = true;
+                this.Shown += (s, e) => this.Hide();
             }
         }
 
