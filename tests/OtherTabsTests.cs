@@ -44,8 +44,18 @@ public class OtherTabsTests
             Panel scan = buttons[0], apply = buttons[1];
 
             Environment.SetEnvironmentVariable("STUB_PING_MS", "");
-            Ui.Click(scan);
-            Assert.True(Ui.PumpUntil(() => apply.Enabled && !Ui.Captured<bool>(dns, "dnsScanning")));
+            // As in a debug run on Windows: a control touched off its own thread throws.
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try
+            {
+                Ui.Click(scan);
+                Assert.True(Ui.PumpUntil(() => !Ui.Captured<bool>(dns, "dnsScanning")));
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = false;
+            }
+            Assert.True(apply.Enabled);
             Assert.Equal("Cloudflare: 9999ms", Ui.Captured<string>(dns, "scanResultText"));
             Assert.True(Gui.LoadTweakState("DNSProvider"));
 

@@ -1689,10 +1689,12 @@ namespace IxdaLio
                         Gui.SaveTweakState("DNSProvider", fasterDns == "cloudflare");
 
                         dnsScanComplete = true;
-                        // These assignments run on the pool thread, before the UI-thread reset
-                        // below.
-                        dnsApplyBtn.Enabled = true;
-                        dnsApplyBtn.Cursor = Cursors.Hand;
+                        // Apply is unlocked on the UI thread, before the reset below.
+                        dnsCard.Invoke(new MethodInvoker(() =>
+                        {
+                            dnsApplyBtn.Enabled = true;
+                            dnsApplyBtn.Cursor = Cursors.Hand;
+                        }));
                     }
                     catch
                     {
