@@ -442,6 +442,7 @@ namespace IxdaLio
             Action selectDashboard = () => SelectTab(pnlMenuDashboard, dashboardView);
             pnlMenuDashboard.Click += (s, e) => selectDashboard();
             lblText.Click += (s, e) => selectDashboard();
+            pbHome.Click += (s, e) => selectDashboard();
 
             // Hover timer
             dashboardHoverTimer = new System.Windows.Forms.Timer();
@@ -515,6 +516,7 @@ namespace IxdaLio
             Action selectHardware = () => SelectTab(pnlMenuHardware, hardwareView);
             pnlMenuHardware.Click += (s, e) => selectHardware();
             lblHardwareText.Click += (s, e) => selectHardware();
+            pbNvidia.Click += (s, e) => selectHardware();
 
             // Hover timer
             hardwareHoverTimer = new System.Windows.Forms.Timer();
@@ -592,6 +594,7 @@ namespace IxdaLio
             };
             pnlMenuTweaks.Click += (s, e) => selectTweaks();
             lblTweaksText.Click += (s, e) => selectTweaks();
+            pbGlobe.Click += (s, e) => selectTweaks();
 
             // Hover timer
             tweaksHoverTimer = new System.Windows.Forms.Timer();
@@ -669,6 +672,7 @@ namespace IxdaLio
             };
             pnlMenuDebloat.Click += (s, e) => selectDebloat();
             lblDebloatText.Click += (s, e) => selectDebloat();
+            pbEye.Click += (s, e) => selectDebloat();
 
             // Hover timer
             debloatHoverTimer = new System.Windows.Forms.Timer();
