@@ -1130,19 +1130,14 @@ namespace IxdaLio
             this.changelogView.Visible = (view == this.changelogView);
 
             if (!view.Visible) return;
-            // Choosing the view that is still sliding in snaps it back to the full 45 px offset,
-            // so the slide restarts from the bottom instead of continuing from where it was.
-            bool isRapidSwitch = (contentAnimTarget == view && contentAnimProgress < 1f);
-
+            // Every switch puts the view at the full 45 px offset, so it slides up from below;
+            // a view that is still sliding in restarts from the bottom.
             contentAnimTarget = view;
             contentAnimProgress = 0f;
             contentAnimBaseX = (pnlContent.Width - view.Width) / 2;
             contentAnimBaseY = (pnlContent.Height - view.Height) / 2;
 
-            if (isRapidSwitch)
-            {
-                view.Location = new Point(contentAnimBaseX, contentAnimBaseY + 45);
-            }
+            view.Location = new Point(contentAnimBaseX, contentAnimBaseY + 45);
             contentAnimTimer.Stop();
             contentAnimTimer.Start();
         }
