@@ -1598,7 +1598,8 @@ namespace IxdaLio
 
         /// <summary>
         /// This builds a 44x24 switch. onApply runs on a background thread and onUiComplete on the
-        /// UI thread. The new state is only committed after both have finished.
+        /// UI thread. The new state is only committed after both have finished, and the old one
+        /// is kept when onApply throws.
         /// </summary>
         internal Panel CreateToggleSwitch(bool initialOn, Action<bool> onApply, System.Action<bool> onUiComplete)
         {
@@ -1708,7 +1709,7 @@ namespace IxdaLio
                     {
                         onApply?.Invoke(newState);
                     }
-                    catch { }
+                    catch { newState = state; }
 
                     // A fixed 1.5 s wait keeps the spinner visible even when onApply returns at
                     // once.
@@ -1943,10 +1944,10 @@ namespace IxdaLio
             Panel toggle = CreateToggleSwitch(initState,
                 on =>
                 {
-                    // The state is saved before the tweak runs, so a throwing Apply still leaves
-                    // the toggle recorded as changed.
+                    // The state is saved only once the tweak has run. A throwing Apply reaches
+                    // the switch, which then keeps its old state.
+                    def.Apply?.Invoke(on);
                     SaveTweakState(def.Title, on);
-                    try { def.Apply?.Invoke(on); } catch { }
                 },
                 on =>
                 {
