@@ -19,11 +19,11 @@ namespace IxdaLio
     {
         /// <summary>
         /// Rebuilds the change-log view inside container from scratch; calling it again clears the
-        /// previous content first, so it can be rerun without stacking duplicates.
+        /// previous content first (disposing it), so it can be rerun without stacking duplicates.
         /// </summary>
         public static void Build(Panel container)
         {
-            container.Controls.Clear();
+            while (container.Controls.Count > 0) container.Controls[0].Dispose();
 
             var panel = new Panel();
             panel.BackColor = Gui.BgMain;

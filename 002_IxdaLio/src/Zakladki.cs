@@ -1440,8 +1440,8 @@ namespace IxdaLio
                 if (!string.IsNullOrEmpty(scanResultText))
                 {
                     using (Font resultFont = new Font("Segoe UI", 9f, FontStyle.Bold))
+                    using (StringFormat sf = new StringFormat())
                     {
-                        StringFormat sf = new StringFormat();
                         sf.Alignment = StringAlignment.Near;
                         sf.LineAlignment = StringAlignment.Far;
                         // The result is bottom-aligned within a 40px band above the bottom edge,
@@ -1815,11 +1815,14 @@ namespace IxdaLio
                 psi.UseShellExecute = false;
                 psi.CreateNoWindow = true;
                 psi.RedirectStandardOutput = true;
-                Process p = Process.Start(psi);
-                // Output is read to the end before waiting. This avoids a deadlock where ping
-                // blocks on a full stdout pipe while this thread waits for it to exit.
-                string output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit(10000);
+                string output;
+                using (Process p = Process.Start(psi))
+                {
+                    // Output is read to the end before waiting. This avoids a deadlock where ping
+                    // blocks on a full stdout pipe while this thread waits for it to exit.
+                    output = p.StandardOutput.ReadToEnd();
+                    p.WaitForExit(10000);
+                }
 
                 // The pattern only matches the English summary "Average = 23ms". Localized ping
                 // output, or an unreachable host, falls through to 9999.
