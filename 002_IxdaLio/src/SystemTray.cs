@@ -12,7 +12,7 @@ namespace IxdaLio
             trayIcon.Icon = form.Icon;
             trayIcon.Text = "IxdaLio";
             trayIcon.Visible = false;
-            trayIcon.Click += (s, e) => { form.Show(); form.WindowState = FormWindowState.Normal; form.BringToFront(); trayIcon.Visible = false; };
+            trayIcon.MouseClick += (s, e) => { if (e.Button != MouseButtons.Left) return; form.Show(); form.WindowState = FormWindowState.Normal; form.BringToFront(); trayIcon.Visible = false; };
             
             ContextMenuStrip trayMenu = new ContextMenuStrip();
             trayMenu.Items.Add("Open", null, (s, e) => { form.Show(); form.WindowState = FormWindowState.Normal; form.BringToFront(); trayIcon.Visible = false; });
