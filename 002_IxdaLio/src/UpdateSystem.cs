@@ -49,8 +49,8 @@ namespace IxdaLio
                                 + "timeout /t 3 /nobreak >nul\r\n"
                                 + "set SELMERA_UPDATE=1\r\n"
                                 + "\"" + tempFile + "\" /VERYSILENT /NORESTART /SUPPRESSMSGBOXES\r\n"
-                                + "del /f /q \"%~f0\" >nul 2>&1\r\n"
-                                + "del /f /q \"" + tempFile + "\" >nul 2>&1";
+                                + "del /f /q \"" + tempFile + "\" >nul 2>&1\r\n"
+                                + "del /f /q \"%~f0\" >nul 2>&1";
                 
                 File.WriteAllText(batPath, batContent);
 
