@@ -11,8 +11,8 @@ public class NvidiaTabTests
     {
         using (Gui gui = Ui.Start())
         {
-            Ui.Click(Ui.Field<Panel>(gui, "pnlMenuHardware"));
-            Ui.TurnEveryCardOnThenOff(Ui.Field<Panel>(gui, "hardwareView"));
+            Ui.Click(Ui.Field<Panel>(gui, "pnlMenuNvidia"));
+            Ui.TurnEveryCardOnThenOff(Ui.Field<Panel>(gui, "nvidiaView"));
         }
     }
 
@@ -55,7 +55,7 @@ public class NvidiaTabTests
     // The Open button on the driver card, and the Import button on the profile card.
     static Panel[] QuickButtons(Gui gui)
     {
-        return Ui.Content(Ui.Field<Panel>(gui, "hardwareView")).Controls.OfType<Panel>()
+        return Ui.Content(Ui.Field<Panel>(gui, "nvidiaView")).Controls.OfType<Panel>()
             .Where(p => p.Height == 75).OrderBy(p => p.Left)
             .Select(card => card.Controls.OfType<Panel>().Single()).ToArray();
     }

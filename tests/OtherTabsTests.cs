@@ -11,8 +11,8 @@ public class OtherTabsTests
     {
         using (Gui gui = Ui.Start())
         {
-            string[] menus = { "pnlMenuTweaks", "pnlMenuPeripherals", "pnlMenuDebloat", "pnlMenuVisual" };
-            string[] views = { "tweaksView", "peripheralsView", "debloatView", "visualView" };
+            string[] menus = { "pnlMenuNetwork", "pnlMenuPeripherals", "pnlMenuTelemetry", "pnlMenuVisual" };
+            string[] views = { "networkView", "peripheralsView", "telemetryView", "visualView" };
             for (int i = 0; i < menus.Length; i++)
             {
                 Ui.Click(Ui.Field<Panel>(gui, menus[i]));
@@ -76,8 +76,8 @@ public class OtherTabsTests
     // The Configure Ethernet card, and the DNS Benchmark card.
     static Panel[] NetworkCards(Gui gui)
     {
-        Ui.Click(Ui.Field<Panel>(gui, "pnlMenuTweaks"));
-        return Ui.Content(Ui.Field<Panel>(gui, "tweaksView")).Controls.OfType<Panel>()
+        Ui.Click(Ui.Field<Panel>(gui, "pnlMenuNetwork"));
+        return Ui.Content(Ui.Field<Panel>(gui, "networkView")).Controls.OfType<Panel>()
             .Where(p => p.Height == 160).OrderBy(p => p.Left).ToArray();
     }
 }

@@ -19,11 +19,11 @@ public class StartTests
             gui.Load += (s, e) => sidebarBottom = sidebar.ClientSize.Height;
             gui.Show();
             Ui.Pump(300);
-            Panel system = Ui.Field<Panel>(gui, "dashboardView");
+            Panel system = Ui.Field<Panel>(gui, "systemView");
             Assert.True(system.Visible);
             Assert.Single(Ui.Content(system).Controls.OfType<Panel>(), p => p.Size == new Size(478, 75));
             Assert.Equal(16, Ui.TweakCards(system).Length);
-            Assert.Equal(18, Ui.TweakCards(Ui.Field<Panel>(gui, "hardwareView")).Length);
+            Assert.Equal(18, Ui.TweakCards(Ui.Field<Panel>(gui, "nvidiaView")).Length);
             Assert.Equal(sidebarBottom - 16, Ui.Field<Panel>(gui, "pnlMenuChangelog").Bottom);
         }
     }
@@ -31,8 +31,8 @@ public class StartTests
     [Fact]
     public void EachTabShowsOnlyItsViewSlidesTheIndicatorAndBuildsTheViewOnce()
     {
-        string[] menus = { "pnlMenuDashboard", "pnlMenuHardware", "pnlMenuTweaks", "pnlMenuPeripherals", "pnlMenuDebloat", "pnlMenuVisual", "pnlMenuChangelog" };
-        string[] views = { "dashboardView", "hardwareView", "tweaksView", "peripheralsView", "debloatView", "visualView", "changelogView" };
+        string[] menus = { "pnlMenuSystem", "pnlMenuNvidia", "pnlMenuNetwork", "pnlMenuPeripherals", "pnlMenuTelemetry", "pnlMenuVisual", "pnlMenuChangelog" };
+        string[] views = { "systemView", "nvidiaView", "networkView", "peripheralsView", "telemetryView", "visualView", "changelogView" };
         using (Gui gui = Ui.Start())
         {
             Panel[] built = new Panel[views.Length];

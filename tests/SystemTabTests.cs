@@ -11,11 +11,11 @@ public class SystemTabTests
     {
         using (Gui gui = Ui.Start())
         {
-            Ui.TurnEveryCardOnThenOff(Ui.Field<Panel>(gui, "dashboardView"), () =>
+            Ui.TurnEveryCardOnThenOff(Ui.Field<Panel>(gui, "systemView"), () =>
             {
                 using (Gui again = Ui.Start())
                 {
-                    Assert.All(Ui.TweakCards(Ui.Field<Panel>(again, "dashboardView")), card => Assert.Equal("On", Ui.Status(card)));
+                    Assert.All(Ui.TweakCards(Ui.Field<Panel>(again, "systemView")), card => Assert.Equal("On", Ui.Status(card)));
                 }
             });
         }
@@ -26,7 +26,7 @@ public class SystemTabTests
     {
         using (Gui gui = Ui.Start())
         {
-            Panel card = Ui.Content(Ui.Field<Panel>(gui, "dashboardView")).Controls.OfType<Panel>().Single(p => p.Height == 75);
+            Panel card = Ui.Content(Ui.Field<Panel>(gui, "systemView")).Controls.OfType<Panel>().Single(p => p.Height == 75);
             Panel toggle = Ui.Toggle(card);
 
             StubLog.Clear();

@@ -44,7 +44,7 @@ public class WindowTests
     {
         using (Gui gui = Ui.Start())
         {
-            Panel system = Ui.Field<Panel>(gui, "dashboardView");
+            Panel system = Ui.Field<Panel>(gui, "systemView");
             Panel content = Ui.Content(system);
             Panel track = system.Controls.OfType<Panel>().Single(p => p.Dock == DockStyle.Right);
             Assert.True(track.Visible);

@@ -50,20 +50,20 @@ namespace IxdaLio
         private Panel btnClose, btnMinimize;
         
         private IntPtr myIconHandle = IntPtr.Zero;
-        private Panel dashboardView, hardwareView, tweaksView, debloatView, changelogView;
+        private Panel systemView, nvidiaView, networkView, telemetryView, changelogView;
 
 
         private PictureBox pbLogo;
 
         // Sidebar items
-        private Panel pnlMenuDashboard;
-        private Panel pnlMenuHardware;
-        private Panel pnlMenuTweaks, pnlMenuDebloat, pnlMenuChangelog;
+        private Panel pnlMenuSystem;
+        private Panel pnlMenuNvidia;
+        private Panel pnlMenuNetwork, pnlMenuTelemetry, pnlMenuChangelog;
         private Panel pnlMenuVisual;
         private Panel pnlMenuPeripherals;
         private Panel visualView;
         private Panel peripheralsView;
-        private Label lblText, lblHardwareText, lblTweaksText, lblDebloatText, lblVisualText, lblPeripheralsText;
+        private Label lblSystemText, lblNvidiaText, lblNetworkText, lblTelemetryText, lblVisualText, lblPeripheralsText;
 
         // Animation state
         private Panel activeMenuPanel = null;
@@ -72,9 +72,9 @@ namespace IxdaLio
         private double targetActiveMenuY = 110;
 
         // Hover state
-        private System.Windows.Forms.Timer dashboardHoverTimer, hardwareHoverTimer, tweaksHoverTimer, debloatHoverTimer, visualHoverTimer, peripheralsHoverTimer, clHoverTimer;
-        private float dashboardHoverAlpha = 0f, hardwareHoverAlpha = 0f, tweaksHoverAlpha = 0f, debloatHoverAlpha = 0f, visualHoverAlpha = 0f, peripheralsHoverAlpha = 0f, clHoverAlpha = 0f;
-        private float targetDashboardHoverAlpha = 0f, targetHardwareHoverAlpha = 0f, targetTweaksHoverAlpha = 0f, targetDebloatHoverAlpha = 0f, targetVisualHoverAlpha = 0f, targetPeripheralsHoverAlpha = 0f, targetClHoverAlpha = 0f;
+        private System.Windows.Forms.Timer systemHoverTimer, nvidiaHoverTimer, networkHoverTimer, telemetryHoverTimer, visualHoverTimer, peripheralsHoverTimer, clHoverTimer;
+        private float systemHoverAlpha = 0f, nvidiaHoverAlpha = 0f, networkHoverAlpha = 0f, telemetryHoverAlpha = 0f, visualHoverAlpha = 0f, peripheralsHoverAlpha = 0f, clHoverAlpha = 0f;
+        private float targetSystemHoverAlpha = 0f, targetNvidiaHoverAlpha = 0f, targetNetworkHoverAlpha = 0f, targetTelemetryHoverAlpha = 0f, targetVisualHoverAlpha = 0f, targetPeripheralsHoverAlpha = 0f, targetClHoverAlpha = 0f;
 
         // Content animation
         private System.Windows.Forms.Timer contentAnimTimer;
@@ -138,10 +138,10 @@ namespace IxdaLio
             {
                 if (trayIcon != null) trayIcon.Dispose();
                 if (animationTimer != null) { animationTimer.Stop(); animationTimer.Dispose(); }
-                if (dashboardHoverTimer != null) { dashboardHoverTimer.Stop(); dashboardHoverTimer.Dispose(); }
-                if (hardwareHoverTimer != null) { hardwareHoverTimer.Stop(); hardwareHoverTimer.Dispose(); }
-                if (tweaksHoverTimer != null) { tweaksHoverTimer.Stop(); tweaksHoverTimer.Dispose(); }
-                if (debloatHoverTimer != null) { debloatHoverTimer.Stop(); debloatHoverTimer.Dispose(); }
+                if (systemHoverTimer != null) { systemHoverTimer.Stop(); systemHoverTimer.Dispose(); }
+                if (nvidiaHoverTimer != null) { nvidiaHoverTimer.Stop(); nvidiaHoverTimer.Dispose(); }
+                if (networkHoverTimer != null) { networkHoverTimer.Stop(); networkHoverTimer.Dispose(); }
+                if (telemetryHoverTimer != null) { telemetryHoverTimer.Stop(); telemetryHoverTimer.Dispose(); }
                 if (visualHoverTimer != null) { visualHoverTimer.Stop(); visualHoverTimer.Dispose(); }
                 if (peripheralsHoverTimer != null) { peripheralsHoverTimer.Stop(); peripheralsHoverTimer.Dispose(); }
                 if (clHoverTimer != null) { clHoverTimer.Stop(); clHoverTimer.Dispose(); }
@@ -364,58 +364,58 @@ namespace IxdaLio
             };
 
             // 4. Views (Dynamic Panels)
-            dashboardView = new Panel();
-            hardwareView = new Panel();
-            tweaksView = new Panel();
-            debloatView = new Panel();
+            systemView = new Panel();
+            nvidiaView = new Panel();
+            networkView = new Panel();
+            telemetryView = new Panel();
             
             // Set them to 1050x675 to fit the 1280x720 window cleanly around the sidebar and header!
-            dashboardView.Size = new Size(1050, 675);
-            hardwareView.Size = new Size(1050, 675);
-            tweaksView.Size = new Size(1050, 675);
-            debloatView.Size = new Size(1050, 675);
+            systemView.Size = new Size(1050, 675);
+            nvidiaView.Size = new Size(1050, 675);
+            networkView.Size = new Size(1050, 675);
+            telemetryView.Size = new Size(1050, 675);
 
-            pnlContent.Controls.Add(dashboardView);
-            pnlContent.Controls.Add(hardwareView);
-            pnlContent.Controls.Add(tweaksView);
-            pnlContent.Controls.Add(debloatView);
+            pnlContent.Controls.Add(systemView);
+            pnlContent.Controls.Add(nvidiaView);
+            pnlContent.Controls.Add(networkView);
+            pnlContent.Controls.Add(telemetryView);
             
             // Default View Visibility Initialization
-            dashboardView.Visible = false;
-            hardwareView.Visible = false;
-            tweaksView.Visible = false;
-            debloatView.Visible = false;
+            systemView.Visible = false;
+            nvidiaView.Visible = false;
+            networkView.Visible = false;
+            telemetryView.Visible = false;
 
 
             // ==========================================
             // 5. Sidebar Menus
             // ==========================================
-            // Dashboard Menu
-            pnlMenuDashboard = new Panel
+            // System Menu
+            pnlMenuSystem = new Panel
             {
                 Size = new Size(210, 40),
                 Location = new Point(10, 110),
                 Cursor = Cursors.Hand,
                 BackColor = Color.Transparent
             };
-            EnableDoubleBuffer(pnlMenuDashboard);
-            pnlMenuDashboard.Paint += (s, pe) =>
+            EnableDoubleBuffer(pnlMenuSystem);
+            pnlMenuSystem.Paint += (s, pe) =>
             {
                 Graphics g = pe.Graphics;
                 g.SmoothingMode = SmoothingMode.AntiAlias;
                 g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.ClearTypeGridFit;
 
-                if (dashboardHoverAlpha > 0)
+                if (systemHoverAlpha > 0)
                 {
-                    using (SolidBrush bg = new SolidBrush(Color.FromArgb((int)(dashboardHoverAlpha * 10), 255, 255, 255)))
-                    using (GraphicsPath path = Gui.GetRoundedRectPath(new Rectangle(0, 0, pnlMenuDashboard.Width - 1, pnlMenuDashboard.Height - 1), 4))
+                    using (SolidBrush bg = new SolidBrush(Color.FromArgb((int)(systemHoverAlpha * 10), 255, 255, 255)))
+                    using (GraphicsPath path = Gui.GetRoundedRectPath(new Rectangle(0, 0, pnlMenuSystem.Width - 1, pnlMenuSystem.Height - 1), 4))
                     {
                         g.FillPath(bg, path);
                     }
                 }
             };
 
-            PictureBox pbHome = new PictureBox
+            PictureBox pbSystem = new PictureBox
             {
                 Size = new Size(16, 16),
                 Location = new Point(16, 12),
@@ -424,9 +424,9 @@ namespace IxdaLio
                 Cursor = Cursors.Hand,
                 Image = LoadIconTinted("System.png", Color.FromArgb(70, 130, 200)) // Exact Blue color
             };
-            pnlMenuDashboard.Controls.Add(pbHome);
+            pnlMenuSystem.Controls.Add(pbSystem);
 
-            lblText = new Label
+            lblSystemText = new Label
             {
                 Text = "System",
                 Font = new Font("Segoe UI Semibold", 9.5f),
@@ -436,53 +436,53 @@ namespace IxdaLio
                 Cursor = Cursors.Hand,
                 BackColor = Color.Transparent
             };
-            pnlMenuDashboard.Controls.Add(lblText);
-            pnlSidebar.Controls.Add(pnlMenuDashboard);
+            pnlMenuSystem.Controls.Add(lblSystemText);
+            pnlSidebar.Controls.Add(pnlMenuSystem);
 
-            Action selectDashboard = () => SelectTab(pnlMenuDashboard, dashboardView);
-            pnlMenuDashboard.Click += (s, e) => selectDashboard();
-            lblText.Click += (s, e) => selectDashboard();
-            pbHome.Click += (s, e) => selectDashboard();
+            Action selectSystem = () => SelectTab(pnlMenuSystem, systemView);
+            pnlMenuSystem.Click += (s, e) => selectSystem();
+            lblSystemText.Click += (s, e) => selectSystem();
+            pbSystem.Click += (s, e) => selectSystem();
 
             // Hover timer
-            dashboardHoverTimer = new System.Windows.Forms.Timer();
-            dashboardHoverTimer.Interval = (int)(1000.0 / 120);
-            dashboardHoverTimer.Tick += (s, e) =>
+            systemHoverTimer = new System.Windows.Forms.Timer();
+            systemHoverTimer.Interval = (int)(1000.0 / 120);
+            systemHoverTimer.Tick += (s, e) =>
             {
-                float diff = targetDashboardHoverAlpha - dashboardHoverAlpha;
-                if (Math.Abs(diff) < 0.05f) { dashboardHoverAlpha = targetDashboardHoverAlpha; dashboardHoverTimer.Stop(); }
-                else dashboardHoverAlpha += diff * 0.18f;
-                pnlMenuDashboard.Invalidate();
+                float diff = targetSystemHoverAlpha - systemHoverAlpha;
+                if (Math.Abs(diff) < 0.05f) { systemHoverAlpha = targetSystemHoverAlpha; systemHoverTimer.Stop(); }
+                else systemHoverAlpha += diff * 0.18f;
+                pnlMenuSystem.Invalidate();
             };
-            EventHandler dHoverEnter = (s, e) => { targetDashboardHoverAlpha = 1f; dashboardHoverTimer.Start(); };
-            EventHandler dHoverLeave = (s, e) =>
+            EventHandler sHoverEnter = (s, e) => { targetSystemHoverAlpha = 1f; systemHoverTimer.Start(); };
+            EventHandler sHoverLeave = (s, e) =>
             {
-                Point pt = pnlMenuDashboard.PointToClient(Cursor.Position);
-                if (!pnlMenuDashboard.ClientRectangle.Contains(pt)) { targetDashboardHoverAlpha = 0f; dashboardHoverTimer.Start(); }
+                Point pt = pnlMenuSystem.PointToClient(Cursor.Position);
+                if (!pnlMenuSystem.ClientRectangle.Contains(pt)) { targetSystemHoverAlpha = 0f; systemHoverTimer.Start(); }
             };
-            pnlMenuDashboard.MouseEnter += dHoverEnter;
-            pnlMenuDashboard.MouseLeave += dHoverLeave;
-            foreach (Control ctrl in pnlMenuDashboard.Controls) { ctrl.MouseEnter += dHoverEnter; ctrl.MouseLeave += dHoverLeave; }
+            pnlMenuSystem.MouseEnter += sHoverEnter;
+            pnlMenuSystem.MouseLeave += sHoverLeave;
+            foreach (Control ctrl in pnlMenuSystem.Controls) { ctrl.MouseEnter += sHoverEnter; ctrl.MouseLeave += sHoverLeave; }
 
             // NVIDIA Menu
-            pnlMenuHardware = new Panel
+            pnlMenuNvidia = new Panel
             {
                 Size = new Size(210, 40),
                 Location = new Point(10, 155),
                 Cursor = Cursors.Hand,
                 BackColor = Color.Transparent
             };
-            EnableDoubleBuffer(pnlMenuHardware);
-            pnlMenuHardware.Paint += (s, pe) =>
+            EnableDoubleBuffer(pnlMenuNvidia);
+            pnlMenuNvidia.Paint += (s, pe) =>
             {
                 Graphics g = pe.Graphics;
                 g.SmoothingMode = SmoothingMode.AntiAlias;
                 g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.ClearTypeGridFit;
 
-                if (hardwareHoverAlpha > 0)
+                if (nvidiaHoverAlpha > 0)
                 {
-                    using (SolidBrush bg = new SolidBrush(Color.FromArgb((int)(hardwareHoverAlpha * 10), 255, 255, 255)))
-                    using (GraphicsPath path = Gui.GetRoundedRectPath(new Rectangle(0, 0, pnlMenuHardware.Width - 1, pnlMenuHardware.Height - 1), 4))
+                    using (SolidBrush bg = new SolidBrush(Color.FromArgb((int)(nvidiaHoverAlpha * 10), 255, 255, 255)))
+                    using (GraphicsPath path = Gui.GetRoundedRectPath(new Rectangle(0, 0, pnlMenuNvidia.Width - 1, pnlMenuNvidia.Height - 1), 4))
                     {
                         g.FillPath(bg, path);
                     }
@@ -498,9 +498,9 @@ namespace IxdaLio
                 Cursor = Cursors.Hand,
                 Image = LoadIconTinted("nvidia.png", Color.FromArgb(70, 130, 200))
             };
-            pnlMenuHardware.Controls.Add(pbNvidia);
+            pnlMenuNvidia.Controls.Add(pbNvidia);
 
-            lblHardwareText = new Label
+            lblNvidiaText = new Label
             {
                 Text = "NVIDIA",
                 Font = new Font("Segoe UI Semibold", 9.5f),
@@ -510,53 +510,53 @@ namespace IxdaLio
                 Cursor = Cursors.Hand,
                 BackColor = Color.Transparent
             };
-            pnlMenuHardware.Controls.Add(lblHardwareText);
-            pnlSidebar.Controls.Add(pnlMenuHardware);
+            pnlMenuNvidia.Controls.Add(lblNvidiaText);
+            pnlSidebar.Controls.Add(pnlMenuNvidia);
 
-            Action selectHardware = () => SelectTab(pnlMenuHardware, hardwareView);
-            pnlMenuHardware.Click += (s, e) => selectHardware();
-            lblHardwareText.Click += (s, e) => selectHardware();
-            pbNvidia.Click += (s, e) => selectHardware();
+            Action selectNvidia = () => SelectTab(pnlMenuNvidia, nvidiaView);
+            pnlMenuNvidia.Click += (s, e) => selectNvidia();
+            lblNvidiaText.Click += (s, e) => selectNvidia();
+            pbNvidia.Click += (s, e) => selectNvidia();
 
             // Hover timer
-            hardwareHoverTimer = new System.Windows.Forms.Timer();
-            hardwareHoverTimer.Interval = (int)(1000.0 / 120);
-            hardwareHoverTimer.Tick += (s, e) =>
+            nvidiaHoverTimer = new System.Windows.Forms.Timer();
+            nvidiaHoverTimer.Interval = (int)(1000.0 / 120);
+            nvidiaHoverTimer.Tick += (s, e) =>
             {
-                float diff = targetHardwareHoverAlpha - hardwareHoverAlpha;
-                if (Math.Abs(diff) < 0.05f) { hardwareHoverAlpha = targetHardwareHoverAlpha; hardwareHoverTimer.Stop(); }
-                else hardwareHoverAlpha += diff * 0.18f;
-                pnlMenuHardware.Invalidate();
+                float diff = targetNvidiaHoverAlpha - nvidiaHoverAlpha;
+                if (Math.Abs(diff) < 0.05f) { nvidiaHoverAlpha = targetNvidiaHoverAlpha; nvidiaHoverTimer.Stop(); }
+                else nvidiaHoverAlpha += diff * 0.18f;
+                pnlMenuNvidia.Invalidate();
             };
-            EventHandler hHoverEnter = (s, e) => { targetHardwareHoverAlpha = 1f; hardwareHoverTimer.Start(); };
-            EventHandler hHoverLeave = (s, e) =>
+            EventHandler nvHoverEnter = (s, e) => { targetNvidiaHoverAlpha = 1f; nvidiaHoverTimer.Start(); };
+            EventHandler nvHoverLeave = (s, e) =>
             {
-                Point pt = pnlMenuHardware.PointToClient(Cursor.Position);
-                if (!pnlMenuHardware.ClientRectangle.Contains(pt)) { targetHardwareHoverAlpha = 0f; hardwareHoverTimer.Start(); }
+                Point pt = pnlMenuNvidia.PointToClient(Cursor.Position);
+                if (!pnlMenuNvidia.ClientRectangle.Contains(pt)) { targetNvidiaHoverAlpha = 0f; nvidiaHoverTimer.Start(); }
             };
-            pnlMenuHardware.MouseEnter += hHoverEnter;
-            pnlMenuHardware.MouseLeave += hHoverLeave;
-            foreach (Control ctrl in pnlMenuHardware.Controls) { ctrl.MouseEnter += hHoverEnter; ctrl.MouseLeave += hHoverLeave; }
+            pnlMenuNvidia.MouseEnter += nvHoverEnter;
+            pnlMenuNvidia.MouseLeave += nvHoverLeave;
+            foreach (Control ctrl in pnlMenuNvidia.Controls) { ctrl.MouseEnter += nvHoverEnter; ctrl.MouseLeave += nvHoverLeave; }
 
-            // Tweaks Menu
-            pnlMenuTweaks = new Panel
+            // Network Menu
+            pnlMenuNetwork = new Panel
             {
                 Size = new Size(210, 40),
                 Location = new Point(10, 200),
                 Cursor = Cursors.Hand,
                 BackColor = Color.Transparent
             };
-            EnableDoubleBuffer(pnlMenuTweaks);
-            pnlMenuTweaks.Paint += (s, pe) =>
+            EnableDoubleBuffer(pnlMenuNetwork);
+            pnlMenuNetwork.Paint += (s, pe) =>
             {
                 Graphics g = pe.Graphics;
                 g.SmoothingMode = SmoothingMode.AntiAlias;
                 g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.ClearTypeGridFit;
 
-                if (tweaksHoverAlpha > 0)
+                if (networkHoverAlpha > 0)
                 {
-                    using (SolidBrush bg = new SolidBrush(Color.FromArgb((int)(tweaksHoverAlpha * 10), 255, 255, 255)))
-                    using (GraphicsPath path = Gui.GetRoundedRectPath(new Rectangle(0, 0, pnlMenuTweaks.Width - 1, pnlMenuTweaks.Height - 1), 4))
+                    using (SolidBrush bg = new SolidBrush(Color.FromArgb((int)(networkHoverAlpha * 10), 255, 255, 255)))
+                    using (GraphicsPath path = Gui.GetRoundedRectPath(new Rectangle(0, 0, pnlMenuNetwork.Width - 1, pnlMenuNetwork.Height - 1), 4))
                     {
                         g.FillPath(bg, path);
                     }
@@ -572,9 +572,9 @@ namespace IxdaLio
                 Cursor = Cursors.Hand,
                 Image = LoadIconTinted("globe.png", Color.FromArgb(70, 130, 200))
             };
-            pnlMenuTweaks.Controls.Add(pbGlobe);
+            pnlMenuNetwork.Controls.Add(pbGlobe);
 
-            lblTweaksText = new Label
+            lblNetworkText = new Label
             {
                 Text = "Network",
                 Font = new Font("Segoe UI Semibold", 9.5f),
@@ -584,57 +584,57 @@ namespace IxdaLio
                 Cursor = Cursors.Hand,
                 BackColor = Color.Transparent
             };
-            pnlMenuTweaks.Controls.Add(lblTweaksText);
-            pnlSidebar.Controls.Add(pnlMenuTweaks);
+            pnlMenuNetwork.Controls.Add(lblNetworkText);
+            pnlSidebar.Controls.Add(pnlMenuNetwork);
 
-            Action selectTweaks = () => 
+            Action selectNetwork = () => 
             {
-                SelectTab(pnlMenuTweaks, tweaksView);
-                Zakladki.BuildNetworkView(this, tweaksView);
+                SelectTab(pnlMenuNetwork, networkView);
+                Zakladki.BuildNetworkView(this, networkView);
             };
-            pnlMenuTweaks.Click += (s, e) => selectTweaks();
-            lblTweaksText.Click += (s, e) => selectTweaks();
-            pbGlobe.Click += (s, e) => selectTweaks();
+            pnlMenuNetwork.Click += (s, e) => selectNetwork();
+            lblNetworkText.Click += (s, e) => selectNetwork();
+            pbGlobe.Click += (s, e) => selectNetwork();
 
             // Hover timer
-            tweaksHoverTimer = new System.Windows.Forms.Timer();
-            tweaksHoverTimer.Interval = (int)(1000.0 / 120);
-            tweaksHoverTimer.Tick += (s, e) =>
+            networkHoverTimer = new System.Windows.Forms.Timer();
+            networkHoverTimer.Interval = (int)(1000.0 / 120);
+            networkHoverTimer.Tick += (s, e) =>
             {
-                float diff = targetTweaksHoverAlpha - tweaksHoverAlpha;
-                if (Math.Abs(diff) < 0.05f) { tweaksHoverAlpha = targetTweaksHoverAlpha; tweaksHoverTimer.Stop(); }
-                else tweaksHoverAlpha += diff * 0.18f;
-                pnlMenuTweaks.Invalidate();
+                float diff = targetNetworkHoverAlpha - networkHoverAlpha;
+                if (Math.Abs(diff) < 0.05f) { networkHoverAlpha = targetNetworkHoverAlpha; networkHoverTimer.Stop(); }
+                else networkHoverAlpha += diff * 0.18f;
+                pnlMenuNetwork.Invalidate();
             };
-            EventHandler tHoverEnter = (s, e) => { targetTweaksHoverAlpha = 1f; tweaksHoverTimer.Start(); };
-            EventHandler tHoverLeave = (s, e) =>
+            EventHandler netHoverEnter = (s, e) => { targetNetworkHoverAlpha = 1f; networkHoverTimer.Start(); };
+            EventHandler netHoverLeave = (s, e) =>
             {
-                Point pt = pnlMenuTweaks.PointToClient(Cursor.Position);
-                if (!pnlMenuTweaks.ClientRectangle.Contains(pt)) { targetTweaksHoverAlpha = 0f; tweaksHoverTimer.Start(); }
+                Point pt = pnlMenuNetwork.PointToClient(Cursor.Position);
+                if (!pnlMenuNetwork.ClientRectangle.Contains(pt)) { targetNetworkHoverAlpha = 0f; networkHoverTimer.Start(); }
             };
-            pnlMenuTweaks.MouseEnter += tHoverEnter;
-            pnlMenuTweaks.MouseLeave += tHoverLeave;
-            foreach (Control ctrl in pnlMenuTweaks.Controls) { ctrl.MouseEnter += tHoverEnter; ctrl.MouseLeave += tHoverLeave; }
+            pnlMenuNetwork.MouseEnter += netHoverEnter;
+            pnlMenuNetwork.MouseLeave += netHoverLeave;
+            foreach (Control ctrl in pnlMenuNetwork.Controls) { ctrl.MouseEnter += netHoverEnter; ctrl.MouseLeave += netHoverLeave; }
 
-            // Debloat Menu
-            pnlMenuDebloat = new Panel
+            // Telemetry Menu
+            pnlMenuTelemetry = new Panel
             {
                 Size = new Size(210, 40),
                 Location = new Point(10, 290),
                 Cursor = Cursors.Hand,
                 BackColor = Color.Transparent
             };
-            EnableDoubleBuffer(pnlMenuDebloat);
-            pnlMenuDebloat.Paint += (s, pe) =>
+            EnableDoubleBuffer(pnlMenuTelemetry);
+            pnlMenuTelemetry.Paint += (s, pe) =>
             {
                 Graphics g = pe.Graphics;
                 g.SmoothingMode = SmoothingMode.AntiAlias;
                 g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.ClearTypeGridFit;
 
-                if (debloatHoverAlpha > 0)
+                if (telemetryHoverAlpha > 0)
                 {
-                    using (SolidBrush bg = new SolidBrush(Color.FromArgb((int)(debloatHoverAlpha * 10), 255, 255, 255)))
-                    using (GraphicsPath path = Gui.GetRoundedRectPath(new Rectangle(0, 0, pnlMenuDebloat.Width - 1, pnlMenuDebloat.Height - 1), 4))
+                    using (SolidBrush bg = new SolidBrush(Color.FromArgb((int)(telemetryHoverAlpha * 10), 255, 255, 255)))
+                    using (GraphicsPath path = Gui.GetRoundedRectPath(new Rectangle(0, 0, pnlMenuTelemetry.Width - 1, pnlMenuTelemetry.Height - 1), 4))
                     {
                         g.FillPath(bg, path);
                     }
@@ -650,9 +650,9 @@ namespace IxdaLio
                 Cursor = Cursors.Hand,
                 Image = LoadIconTinted("eye.png", Color.FromArgb(70, 130, 200))
             };
-            pnlMenuDebloat.Controls.Add(pbEye);
+            pnlMenuTelemetry.Controls.Add(pbEye);
 
-            lblDebloatText = new Label
+            lblTelemetryText = new Label
             {
                 Text = "Telemetry",
                 Font = new Font("Segoe UI Semibold", 9.5f),
@@ -662,37 +662,37 @@ namespace IxdaLio
                 Cursor = Cursors.Hand,
                 BackColor = Color.Transparent
             };
-            pnlMenuDebloat.Controls.Add(lblDebloatText);
-            pnlSidebar.Controls.Add(pnlMenuDebloat);
+            pnlMenuTelemetry.Controls.Add(lblTelemetryText);
+            pnlSidebar.Controls.Add(pnlMenuTelemetry);
 
-            Action selectDebloat = () => 
+            Action selectTelemetry = () => 
             {
-                SelectTab(pnlMenuDebloat, debloatView);
-                if (debloatView.Controls.Count == 0) Zakladki.BuildTelemetryView(this, debloatView);
+                SelectTab(pnlMenuTelemetry, telemetryView);
+                if (telemetryView.Controls.Count == 0) Zakladki.BuildTelemetryView(this, telemetryView);
             };
-            pnlMenuDebloat.Click += (s, e) => selectDebloat();
-            lblDebloatText.Click += (s, e) => selectDebloat();
-            pbEye.Click += (s, e) => selectDebloat();
+            pnlMenuTelemetry.Click += (s, e) => selectTelemetry();
+            lblTelemetryText.Click += (s, e) => selectTelemetry();
+            pbEye.Click += (s, e) => selectTelemetry();
 
             // Hover timer
-            debloatHoverTimer = new System.Windows.Forms.Timer();
-            debloatHoverTimer.Interval = (int)(1000.0 / 120);
-            debloatHoverTimer.Tick += (s, e) =>
+            telemetryHoverTimer = new System.Windows.Forms.Timer();
+            telemetryHoverTimer.Interval = (int)(1000.0 / 120);
+            telemetryHoverTimer.Tick += (s, e) =>
             {
-                float diff = targetDebloatHoverAlpha - debloatHoverAlpha;
-                if (Math.Abs(diff) < 0.05f) { debloatHoverAlpha = targetDebloatHoverAlpha; debloatHoverTimer.Stop(); }
-                else debloatHoverAlpha += diff * 0.18f;
-                pnlMenuDebloat.Invalidate();
+                float diff = targetTelemetryHoverAlpha - telemetryHoverAlpha;
+                if (Math.Abs(diff) < 0.05f) { telemetryHoverAlpha = targetTelemetryHoverAlpha; telemetryHoverTimer.Stop(); }
+                else telemetryHoverAlpha += diff * 0.18f;
+                pnlMenuTelemetry.Invalidate();
             };
-            EventHandler deHoverEnter = (s, e) => { targetDebloatHoverAlpha = 1f; debloatHoverTimer.Start(); };
-            EventHandler deHoverLeave = (s, e) =>
+            EventHandler telHoverEnter = (s, e) => { targetTelemetryHoverAlpha = 1f; telemetryHoverTimer.Start(); };
+            EventHandler telHoverLeave = (s, e) =>
             {
-                Point pt = pnlMenuDebloat.PointToClient(Cursor.Position);
-                if (!pnlMenuDebloat.ClientRectangle.Contains(pt)) { targetDebloatHoverAlpha = 0f; debloatHoverTimer.Start(); }
+                Point pt = pnlMenuTelemetry.PointToClient(Cursor.Position);
+                if (!pnlMenuTelemetry.ClientRectangle.Contains(pt)) { targetTelemetryHoverAlpha = 0f; telemetryHoverTimer.Start(); }
             };
-            pnlMenuDebloat.MouseEnter += deHoverEnter;
-            pnlMenuDebloat.MouseLeave += deHoverLeave;
-            foreach (Control ctrl in pnlMenuDebloat.Controls) { ctrl.MouseEnter += deHoverEnter; ctrl.MouseLeave += deHoverLeave; }
+            pnlMenuTelemetry.MouseEnter += telHoverEnter;
+            pnlMenuTelemetry.MouseLeave += telHoverLeave;
+            foreach (Control ctrl in pnlMenuTelemetry.Controls) { ctrl.MouseEnter += telHoverEnter; ctrl.MouseLeave += telHoverLeave; }
 
             // Peripherals Menu
             pnlMenuPeripherals = new Panel
@@ -778,12 +778,12 @@ namespace IxdaLio
             pnlMenuPeripherals.MouseLeave += prHoverLeave;
             foreach (Control ctrl in pnlMenuPeripherals.Controls) { ctrl.MouseEnter += prHoverEnter; ctrl.MouseLeave += prHoverLeave; }
 
-            // Load initial dashboard view safely
+            // Load initial system view safely
             this.Load += (s, e) =>
             {
-                selectDashboard();
-                Zakladki.BuildSystemView(this, dashboardView);
-                Zakladki.BuildNvidiaView(this, hardwareView);
+                selectSystem();
+                Zakladki.BuildSystemView(this, systemView);
+                Zakladki.BuildNvidiaView(this, nvidiaView);
 
                 int sidebarContentHeight = pnlSidebar.ClientSize.Height;
                 int changelogMenuHeight = 40;
@@ -1022,25 +1022,25 @@ namespace IxdaLio
             this.FormClosing += (s, e) => SystemTray.HandleFormClosing(e, this, this.trayIcon);
             this.Deactivate += (s, e) =>
             {
-                targetDashboardHoverAlpha = 0f;
-                targetHardwareHoverAlpha = 0f;
-                targetTweaksHoverAlpha = 0f;
-                targetDebloatHoverAlpha = 0f;
+                targetSystemHoverAlpha = 0f;
+                targetNvidiaHoverAlpha = 0f;
+                targetNetworkHoverAlpha = 0f;
+                targetTelemetryHoverAlpha = 0f;
                 targetVisualHoverAlpha = 0f;
                 targetPeripheralsHoverAlpha = 0f;
                 targetClHoverAlpha = 0f;
-                if (dashboardHoverTimer != null) dashboardHoverTimer.Start();
-                if (hardwareHoverTimer != null) hardwareHoverTimer.Start();
-                if (tweaksHoverTimer != null) tweaksHoverTimer.Start();
-                if (debloatHoverTimer != null) debloatHoverTimer.Start();
+                if (systemHoverTimer != null) systemHoverTimer.Start();
+                if (nvidiaHoverTimer != null) nvidiaHoverTimer.Start();
+                if (networkHoverTimer != null) networkHoverTimer.Start();
+                if (telemetryHoverTimer != null) telemetryHoverTimer.Start();
                 if (visualHoverTimer != null) visualHoverTimer.Start();
                 if (peripheralsHoverTimer != null) peripheralsHoverTimer.Start();
                 if (clHoverTimer != null) clHoverTimer.Start();
                 
-                if (pnlMenuDashboard != null) pnlMenuDashboard.Invalidate();
-                if (pnlMenuHardware != null) pnlMenuHardware.Invalidate();
-                if (pnlMenuTweaks != null) pnlMenuTweaks.Invalidate();
-                if (pnlMenuDebloat != null) pnlMenuDebloat.Invalidate();
+                if (pnlMenuSystem != null) pnlMenuSystem.Invalidate();
+                if (pnlMenuNvidia != null) pnlMenuNvidia.Invalidate();
+                if (pnlMenuNetwork != null) pnlMenuNetwork.Invalidate();
+                if (pnlMenuTelemetry != null) pnlMenuTelemetry.Invalidate();
                 if (pnlMenuVisual != null) pnlMenuVisual.Invalidate();
                 if (pnlMenuPeripherals != null) pnlMenuPeripherals.Invalidate();
                 if (pnlMenuChangelog != null) pnlMenuChangelog.Invalidate();
@@ -1055,19 +1055,19 @@ namespace IxdaLio
             Panel oldActiveMenuPanel = this.activeMenuPanel;
             this.activeMenuPanel = menuPanel;
 
-            if (this.activeMenuPanel == this.pnlMenuDashboard)
+            if (this.activeMenuPanel == this.pnlMenuSystem)
             {
                 this.targetActiveMenuY = 110;
             }
-            else if (this.activeMenuPanel == this.pnlMenuHardware)
+            else if (this.activeMenuPanel == this.pnlMenuNvidia)
             {
                 this.targetActiveMenuY = 155;
             }
-            else if (this.activeMenuPanel == this.pnlMenuTweaks)
+            else if (this.activeMenuPanel == this.pnlMenuNetwork)
             {
                 this.targetActiveMenuY = 200;
             }
-            else if (this.activeMenuPanel == this.pnlMenuDebloat)
+            else if (this.activeMenuPanel == this.pnlMenuTelemetry)
             {
                 this.targetActiveMenuY = 290;
             }
@@ -1121,10 +1121,10 @@ namespace IxdaLio
             }
             // At most one view is visible at a time. A view not in this list would stay hidden and
             // the method returns below.
-            this.dashboardView.Visible = (view == this.dashboardView);
-            this.hardwareView.Visible = (view == this.hardwareView);
-            this.tweaksView.Visible = (view == this.tweaksView);
-            this.debloatView.Visible = (view == this.debloatView);
+            this.systemView.Visible = (view == this.systemView);
+            this.nvidiaView.Visible = (view == this.nvidiaView);
+            this.networkView.Visible = (view == this.networkView);
+            this.telemetryView.Visible = (view == this.telemetryView);
             this.peripheralsView.Visible = (view == this.peripheralsView);
             this.visualView.Visible = (view == this.visualView);
             this.changelogView.Visible = (view == this.changelogView);
