@@ -1137,7 +1137,7 @@ namespace IxdaLio
             contentAnimBaseX = (pnlContent.Width - view.Width) / 2;
             contentAnimBaseY = (pnlContent.Height - view.Height) / 2;
 
-            view.Location = new Point(contentAnimBaseX, contentAnimBaseY + 45);
+            view.Location = new Point(contentAnimBaseX, contentAnimBaseY + contentAnimOffset);
             contentAnimTimer.Stop();
             contentAnimTimer.Start();
         }
@@ -1155,13 +1155,12 @@ namespace IxdaLio
 
             float t = contentAnimProgress;
             // This is an ease-out quintic curve. At t = 0.5, ease = 1 - 0.5^5 = 0.96875, so the
-            // view is only 45 * 0.03125 ≈ 1 px above its resting place. Most of the movement
+            // view is only 45 * 0.03125 ≈ 1 px below its resting place. Most of the movement
             // happens early.
             float ease = (float)(1.0 - Math.Pow(1.0 - t, 5));
 
-            // The 45 here must match the start offset used in ShowView and contentAnimOffset. If
-            // they differ, the view jumps on the first tick.
-            int offsetY = contentAnimBaseY + (int)(45 * (1f - ease));
+            // The view starts contentAnimOffset below its resting place, where ShowView put it.
+            int offsetY = contentAnimBaseY + (int)(contentAnimOffset * (1f - ease));
 
             try
             {
