@@ -1001,9 +1001,8 @@ namespace IxdaLio
                 g.SmoothingMode = SmoothingMode.AntiAlias;
                 g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.ClearTypeGridFit;
 
-                int arrowX = 210;
                 using (SolidBrush bg = new SolidBrush(Color.FromArgb(15, 255, 255, 255)))
-                using (GraphicsPath gp = GetRoundedRectPath(new Rectangle(10, (int)activeMenuY, arrowX, 40), 4))
+                using (GraphicsPath gp = GetRoundedRectPath(new Rectangle(10, (int)activeMenuY, 210, 40), 4))
                 {
                     g.FillPath(bg, gp);
                 }
@@ -1938,8 +1937,6 @@ namespace IxdaLio
             card.Controls.Add(lblStatus);
             lblStatusRef = lblStatus;
 
-            Color offFgCap = offFg;
-
             Panel toggle = CreateToggleSwitch(initState,
                 on =>
                 {
@@ -1951,7 +1948,7 @@ namespace IxdaLio
                 on =>
                 {
                     lblStatus.Text = on ? "On" : "Off";
-                    lblStatus.ForeColor = on ? Color.FromArgb(200, 200, 200) : offFgCap;
+                    lblStatus.ForeColor = on ? Color.FromArgb(200, 200, 200) : offFg;
                 });
             // The switch is placed 16 px from the right edge and 32 px up from the bottom. The 44
             // is the switch width.

@@ -138,7 +138,7 @@ namespace IxdaLio
 
         internal static void ShowNotification(string title, string message)
         {
-            try { Notification n = new Notification(title, message); }
+            try { new Notification(title, message); }
             catch { }
         }
     }

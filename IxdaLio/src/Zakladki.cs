@@ -1673,16 +1673,14 @@ namespace IxdaLio
                     {
                         // The pings run one after the other. Each sends 4 echoes, so a scan takes
                         // several seconds.
-                        int cf = RunPing("1.1.1.1");
-                        int gg = RunPing("8.8.8.8");
-                        cloudflarePing = cf;
-                        googlePing = gg;
+                        cloudflarePing = RunPing("1.1.1.1");
+                        googlePing = RunPing("8.8.8.8");
 
                         // A tie goes to Cloudflare. If both pings fail, both return 9999, so
                         // Cloudflare is chosen and the result reads "Cloudflare: 9999ms".
                         fasterDns = (cloudflarePing <= googlePing) ? "cloudflare" : "google";
-                        // Example: with cf = 14 and gg = 22, the result shows "Cloudflare: 14ms"
-                        // and true is saved.
+                        // Example: with 14 ms for Cloudflare and 22 ms for Google, the result shows
+                        // "Cloudflare: 14ms" and true is saved.
                         int bestPing = Math.Min(cloudflarePing, googlePing);
                         string name = (fasterDns == "cloudflare") ? "Cloudflare" : "Google";
                         scanResultText = string.Format("{0}: {1}ms", name, bestPing);
