@@ -794,8 +794,8 @@ namespace IxdaLio
                 Task.Factory.StartNew(() =>
                 {
                     System.Threading.Thread.Sleep(2000);
-                    string updateLeaf = UpdateSystem.CheckForUpdates();
-                    if (updateLeaf != null && !this.IsDisposed && this.IsHandleCreated)
+                    string newVersion = UpdateSystem.CheckForUpdates();
+                    if (newVersion != null && !this.IsDisposed && this.IsHandleCreated)
                     {
                         try
                         {
@@ -1449,10 +1449,10 @@ namespace IxdaLio
 
         private Image LoadIconTinted(string fileName, Color tint)
         {
-            Image base_img = LoadIcon(fileName);
-            if (base_img == null) return null;
+            Image baseImg = LoadIcon(fileName);
+            if (baseImg == null) return null;
 
-            Bitmap tinted = new Bitmap(base_img.Width, base_img.Height);
+            Bitmap tinted = new Bitmap(baseImg.Width, baseImg.Height);
             using (Graphics g = Graphics.FromImage(tinted))
             {
                 // The matrix zeroes the source RGB, keeps alpha, and adds the tint as a constant.
@@ -1469,11 +1469,11 @@ namespace IxdaLio
                 using (System.Drawing.Imaging.ImageAttributes ia = new System.Drawing.Imaging.ImageAttributes())
                 {
                     ia.SetColorMatrix(cm);
-                    g.DrawImage(base_img, new Rectangle(0, 0, base_img.Width, base_img.Height),
-                        0, 0, base_img.Width, base_img.Height, GraphicsUnit.Pixel, ia);
+                    g.DrawImage(baseImg, new Rectangle(0, 0, baseImg.Width, baseImg.Height),
+                        0, 0, baseImg.Width, baseImg.Height, GraphicsUnit.Pixel, ia);
                 }
             }
-            base_img.Dispose();
+            baseImg.Dispose();
             return tinted;
         }
 

@@ -359,25 +359,25 @@ namespace IxdaLio
                 },
             };
 
-            // Grid geometry: cardW2 = (1010 - 40 - 14) / 2 = 478. Column 1 starts at 20 + 478 + 14
+            // Grid geometry: cardW = (1010 - 40 - 14) / 2 = 478. Column 1 starts at 20 + 478 + 14
             // = 512, which is the same X as the second quick card on the graphics tab.
-            int cols2 = 2;
-            // topY2 = 150 leaves room for the quick-actions header and card, which occupy Y 25
+            int cols = 2;
+            // topY = 150 leaves room for the quick-actions header and card, which occupy Y 25
             // through 127.
-            int leftM2 = 20, topY2 = 150, gap2 = 14, rowGap2 = 14;
-            int cardW2 = (1010 - leftM2 * 2 - gap2) / cols2;
+            int leftM = 20, topY = 150, gap = 14, rowGap = 14;
+            int cardW = (1010 - leftM * 2 - gap) / cols;
 
             for (int i = 0; i < tweaks.Count; i++)
             {
                 // Cards fill left to right, then wrap. Index 5, for example, lands in column 1 of
                 // row 2.
-                int col = i % cols2;
-                int row = i / cols2;
-                Panel card = gui.CreateTweakCard(tweaks[i], cardW2);
+                int col = i % cols;
+                int row = i / cols;
+                Panel card = gui.CreateTweakCard(tweaks[i], cardW);
                 // The row pitch is the fixed card height 130 plus a 14px gap, so row 2 starts at
                 // 150 + 2*144 = 438. If CreateTweakCard ever returns cards taller than 130, they
                 // will overlap.
-                card.Location = new Point(leftM2 + col * (cardW2 + gap2), topY2 + row * (130 + rowGap2));
+                card.Location = new Point(leftM + col * (cardW + gap), topY + row * (130 + rowGap));
                 innerContent.Controls.Add(card);
             }
 
@@ -1453,9 +1453,9 @@ namespace IxdaLio
                         {
                             g.DrawString(scanResultText, resultFont, shadowBrush, rectF, sf);
                         }
-                        using (SolidBrush shadowBrush = new SolidBrush(Color.FromArgb(255, 165, 0)))
+                        using (SolidBrush textBrush = new SolidBrush(Color.FromArgb(255, 165, 0)))
                         {
-                            g.DrawString(scanResultText, resultFont, shadowBrush, rectF, sf);
+                            g.DrawString(scanResultText, resultFont, textBrush, rectF, sf);
                         }
                     }
                 }
