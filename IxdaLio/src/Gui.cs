@@ -210,7 +210,7 @@ namespace IxdaLio
             catch { }
 
             // ==========================================
-            // 1. Sidebar
+            // Sidebar
             // ==========================================
             pnlSidebar = new Panel
             {
@@ -240,7 +240,7 @@ namespace IxdaLio
             pnlSidebar.Controls.Add(lblLogo);
 
             // ==========================================
-            // 2. Title Bar
+            // Title Bar
             // ==========================================
             pnlTitleBar = new Panel
             {
@@ -346,7 +346,7 @@ namespace IxdaLio
             pnlTitleBar.Controls.Add(btnClose);
 
             // ==========================================
-            // 3. Content Area
+            // Content Area
             // ==========================================
             pnlContent = new Panel
             {
@@ -363,7 +363,7 @@ namespace IxdaLio
                 }
             };
 
-            // 4. Views (Dynamic Panels)
+            // Views (Dynamic Panels)
             systemView = new Panel();
             nvidiaView = new Panel();
             networkView = new Panel();
@@ -388,7 +388,7 @@ namespace IxdaLio
 
 
             // ==========================================
-            // 5. Sidebar Menus
+            // Sidebar Menus
             // ==========================================
             // System Menu
             pnlMenuSystem = new Panel
@@ -810,7 +810,7 @@ namespace IxdaLio
             };
 
             // ==========================================
-            // 6. Visuals Menu
+            // Visuals Menu
             // ==========================================
             pnlMenuVisual = new Panel
             {
