@@ -98,7 +98,10 @@ static class Ui
 
     public static Notification[] Notifications(string title)
     {
-        return Application.OpenForms.OfType<Notification>().Where(n => Field<string>(n, "title") == title).ToArray();
+        // The "Error" notification opens from the switch's worker thread, so the list of open
+        // forms can change while it is read; PumpUntil then reads it again.
+        try { return Application.OpenForms.OfType<Notification>().Where(n => Field<string>(n, "title") == title).ToArray(); }
+        catch (InvalidOperationException) { return new Notification[0]; }
     }
 
     // Turns every tweak card of the view on, then off, as a user clicks them: each card must save
